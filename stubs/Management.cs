@@ -17,26 +17,27 @@ namespace System.Management
         // Returns, in file order, the instances that satisfy terms "Property LIKE 'pattern'" joined by OR.
         public ManagementObjectCollection Get()
         {
+            List<(string Property, Regex Pattern)> terms = new List<(string, Regex)>();
+            foreach (string term in Regex.Split(query.Condition, @"\s+OR\s+", RegexOptions.IgnoreCase))
+            {
+                Match like = Regex.Match(term, @"^\s*(\w+)\s+LIKE\s+'(.*)'\s*$", RegexOptions.IgnoreCase);
+                if (!like.Success)
+                {
+                    throw new NotSupportedException("Unsupported WQL condition: " + term);
+                }
+                // In a pattern % is any run of characters, _ any one, and \ makes the next one literal.
+                string pattern = Regex.Replace(like.Groups[2].Value, @"\\(.)|.", m => m.Value == "%" ? ".*" : m.Value == "_" ? "." : Regex.Escape(m.Groups[1].Success ? m.Groups[1].Value : m.Value));
+                terms.Add((like.Groups[1].Value, new Regex("^" + pattern + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline)));
+            }
             string path = Environment.GetEnvironmentVariable("WMI_" + query.ClassName);
             List<ManagementBaseObject> matches = new List<ManagementBaseObject>();
             foreach (string line in path == null ? new string[0] : File.ReadAllLines(path))
             {
                 ManagementBaseObject instance = new ManagementBaseObject();
                 instance.Properties["DeviceID"] = new PropertyData { Value = line };
-                foreach (string term in Regex.Split(query.Condition, @"\s+OR\s+", RegexOptions.IgnoreCase))
+                if (terms.Exists(term => term.Pattern.IsMatch(instance.Properties[term.Property].Value.ToString())))
                 {
-                    Match like = Regex.Match(term, @"^\s*(\w+)\s+LIKE\s+'(.*)'\s*$", RegexOptions.IgnoreCase);
-                    if (!like.Success)
-                    {
-                        throw new NotSupportedException("Unsupported WQL condition: " + term);
-                    }
-                    // In a pattern % is any run of characters, _ any one, and \ makes the next one literal.
-                    string pattern = Regex.Replace(like.Groups[2].Value, @"\\(.)|.", m => m.Value == "%" ? ".*" : m.Value == "_" ? "." : Regex.Escape(m.Groups[1].Success ? m.Groups[1].Value : m.Value));
-                    if (Regex.IsMatch(instance.Properties[like.Groups[1].Value].Value.ToString(), "^" + pattern + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline))
-                    {
-                        matches.Add(instance);
-                        break;
-                    }
+                    matches.Add(instance);
                 }
             }
             return new ManagementObjectCollection(matches);
