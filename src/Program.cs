@@ -50,7 +50,7 @@ class Program
             while (exception != null)
             {
                 Console.WriteLine("");
-                Console.WriteLine("[" + exception.GetType()?.ToString() + "] " + exception.Message);
+                Console.WriteLine("[" + exception.GetType() + "] " + exception.Message);
                 Console.WriteLine(exception.StackTrace);
                 exception = exception.InnerException;
             }
